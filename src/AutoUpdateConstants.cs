@@ -16,7 +16,11 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
         public static string ConfigurationFileName { get; set; } = @"SupportAssistAgentConfiguration.xml";
         public static string SupportAssistAgentCatalogFile { get; } = @"SUPPORTASSISTAGENTCATALOG.CAB";
         public static string SupportAssistDriverModelCatalogFile { get; } = @"SupportAssistDriverModel.cab";
-        public static string FtpServerPath { get; } = "https://downloads.example/";
+        /// <summary>
+        /// The environment variable AUTOUPDATE_FTP_SERVER_PATH, when set, points the downloads at
+        /// another server.
+        /// </summary>
+        public static string FtpServerPath { get; } = Environment.GetEnvironmentVariable("AUTOUPDATE_FTP_SERVER_PATH") ?? "https://downloads.example/";
         /// <summary>
         /// Path.Combine builds the URLs with the OS path separator, so on Windows the segments are
         /// joined with backslashes.

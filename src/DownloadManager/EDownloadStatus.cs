@@ -1,0 +1,8 @@
+namespace Torritix.SupportAssist.Client.DownloadManager
+{
+    public enum EDownloadStatus
+    {
+        Success,
+        Failed
+    }
+}

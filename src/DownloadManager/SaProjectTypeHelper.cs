@@ -1,0 +1,6 @@
+namespace Torritix.SupportAssist.Client.DownloadManager
+{
+    public class SaProjectTypeHelper : IProjectTypeHelper
+    {
+    }
+}

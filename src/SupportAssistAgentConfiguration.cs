@@ -1,0 +1,9 @@
+namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
+{
+    /// <summary>
+    /// Root of SupportAssistAgentConfiguration.xml.
+    /// </summary>
+    public class SupportAssistAgentConfiguration
+    {
+    }
+}
