@@ -218,19 +218,12 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
 
                 if (CompareVersionsAndCheckIfUpgradeIsRequired(installedVersionForProductNameSA, sabundleproductversion))
                 {
-                    // A product with no DependsOn rules is taken at once. In this branch
-                    // SupportAssistVersion and the success exit code are not set, because the loop
-                    // breaks before reaching the block below.
-                    if (product.DependsOn == null)
-                    {
-                        IsProductRequireUpgrade = true;
-                        AutoUpdateConstants.ProductToBeInstalled = product;
-                        break;
-                    }
-                    // Set for every newer product whose rules are checked, even one that is then
-                    // rejected, so the flag reflects the last product checked.
+                    // Set for every newer product, even one whose rules then reject it, so the flag
+                    // reflects the last product checked.
                     AutoUpdateConstants.IsMspBeingDownloaded = product.DownloadPathURL.Contains(".msp");
-                    IsProductRequireUpgrade = CheckCanProductBeInstalled(product.DependsOn.ToList(),
+                    // A product with no DependsOn rules is taken at once.
+                    IsProductRequireUpgrade = product.DependsOn == null ||
+                                              CheckCanProductBeInstalled(product.DependsOn.ToList(),
                                                                          PropertyValue);
                 }
                 else
@@ -395,10 +388,8 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
             isInclusionCategoriesSatisfied = false;
             foreach (var exp in includeRegexList)
             {
-                // Lowercasing the pattern also changes escapes such as \D or \S into \d or \s, so
-                // a pattern's meaning can differ from the catalog text. Empty patterns are
-                // skipped.
-                if (!String.IsNullOrEmpty(exp) && new Regex(exp.ToLowerInvariant()).IsMatch(value.ToLowerInvariant()))
+                // Matched without case, culture-invariant. Empty patterns are skipped.
+                if (!String.IsNullOrEmpty(exp) && new Regex(exp, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant).IsMatch(value))
                 {
                     isInclusionCategoriesSatisfied = true;
                     return;
@@ -425,7 +416,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
 
             foreach (var exp in excludeRegexList)
             {
-                if (!String.IsNullOrEmpty(exp) && new Regex(exp.ToLowerInvariant()).IsMatch(value.ToLowerInvariant()))
+                if (!String.IsNullOrEmpty(exp) && new Regex(exp, RegexOptions.IgnoreCase | RegexOptions.CultureInvariant).IsMatch(value))
                 {
                     isExclusionCategoriesSatisfied = true;
                     return;
@@ -501,9 +492,9 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                 var buildNumber = Convert.ToInt32(catalogVersion.BuildNumber);
                 return buildNumber > Convert.ToInt32(installedVersion.BuildNumber);
             }
-            // Revision is compared only when the AllowRevisionUpgrade registry value is not true.
-            // When it is true, equal major, minor and build always mean no upgrade.
-            if (!_registryUtility.GetPropertyValue(ERegistryKey.AllowRevisionUpgrade.ToString())
+            // Revision is compared only when the AllowRevisionUpgrade registry value is true.
+            // Otherwise, equal major, minor and build mean no upgrade.
+            if (_registryUtility.GetPropertyValue(ERegistryKey.AllowRevisionUpgrade.ToString())
                                                               .GetBoolValueFromString())
             {
                 var rev = Convert.ToInt32(catalogVersion.Revision);
@@ -555,7 +546,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                 {
                     if(cabFile[0] == AutoUpdateConstants.SupportAssistAgentCatalogFile)
                     {
-                        downloadURL = AutoUpdateConstants.FtpServerCatalogPath;
+                        downloadURL = AutoUpdateConstants.FtpServerDownloadPath;
                     }
                     else if(cabFile[0] == AutoUpdateConstants.SupportAssistDriverModelCatalogFile)
                     {
