@@ -130,8 +130,7 @@ namespace Torritix.SupportAssist.Client.Utilities.CabLib
                 {
                     if (block.Length < 2 || block[0] != 'C' || block[1] != 'K')
                         throw new InvalidDataException("MSZIP block without its CK signature");
-                    byte[] output = InflateMsZipBlock(block, folder, uncompressedSize);
-                    folder.Write(output, 0, output.Length);
+                    InflateMsZipBlock(block, folder, uncompressedSize);
                 }
             }
             return folder.ToArray();
@@ -139,9 +138,10 @@ namespace Torritix.SupportAssist.Client.Utilities.CabLib
 
         /// <summary>
         /// An MSZIP block may refer back into the last 32 KB of the folder's output, so a stored
-        /// deflate block carrying that window goes before it, and its bytes are skipped again.
+        /// deflate block carrying that window goes before it; the bytes after the window are
+        /// appended to the folder's output.
         /// </summary>
-        private static byte[] InflateMsZipBlock(byte[] block, MemoryStream previousOutput, int uncompressedSize)
+        private static void InflateMsZipBlock(byte[] block, MemoryStream previousOutput, int uncompressedSize)
         {
             int windowLength = (int)Math.Min(previousOutput.Length, MsZipWindow);
             MemoryStream input = new MemoryStream();
@@ -161,7 +161,7 @@ namespace Torritix.SupportAssist.Client.Utilities.CabLib
             {
                 inflater.ReadExactly(output, 0, output.Length);
             }
-            return output.AsSpan(windowLength).ToArray();
+            previousOutput.Write(output, windowLength, uncompressedSize);
         }
 
         private static string ReadString(BinaryReader reader, bool utf8)
