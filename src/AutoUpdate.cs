@@ -347,10 +347,11 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
             }
             else
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher(Query.ToString());
+                using ManagementObjectSearcher searcher = new ManagementObjectSearcher(Query.ToString());
+                using ManagementObjectCollection wmiObjects = searcher.Get();
                 // When several instances match, the last one wins. When none match, value stays
                 // empty.
-                foreach (ManagementBaseObject wmiObject in searcher.Get())
+                foreach (ManagementBaseObject wmiObject in wmiObjects)
                 {
                     value = Convert.ToString(wmiObject[Property]);
                 }
@@ -533,17 +534,19 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
         {
             try
             {
-                string downloadURL = null;
+                bool isDownloaded = false;
                 WebProxy webProxy = ProxyUtility.ConvertProxyToWebProxy(proxy);
                 string downloadLocation = Path.Combine(DownloadManagerConstant.SupportAssistProgramDataDirectory,
                                        "Downloads",
                                        "Config");
                 Logger.Info("Local download path for feature elevation : "+ downloadLocation);
 
-                // Only the first entry of each inner list is read. The last recognised name
-                // decides the URL, and if none match, downloadURL stays null.
+                // Only the first entry of each inner list is read. Each recognised cab is
+                // downloaded and extracted in turn, an unrecognised name is skipped, and false is
+                // returned when one fails or none is recognised.
                 foreach(var cabFile in cabFiles)
                 {
+                    string downloadURL;
                     if(cabFile[0] == AutoUpdateConstants.SupportAssistAgentCatalogFile)
                     {
                         downloadURL = AutoUpdateConstants.FtpServerDownloadPath;
@@ -552,16 +555,26 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                     {
                         downloadURL = AutoUpdateConstants.FtpServerCabDownloadPath;
                     }
+                    else
+                    {
+                        continue;
+                    }
+
+                    Logger.Info("Download url for feature elevation : " + downloadURL);
+
+                    isDownloaded = AutoUpdateWrapper.DownLoad(downloadURL,
+                                                       EBaseLocation.SupportAssistProgramDataDirectory,
+                                                       downloadLocation,
+                                                       webProxy,
+                                                       _certificateUtility) &&
+                                                       DeCompressCabFile(downloadLocation, Path.GetDirectoryName(downloadLocation));
+                    if (!isDownloaded)
+                    {
+                        return false;
+                    }
                 }
 
-                Logger.Info("Download url for feature elevation : " + downloadURL);
-
-                return AutoUpdateWrapper.DownLoad(downloadURL,
-                                                   EBaseLocation.SupportAssistProgramDataDirectory,
-                                                   downloadLocation,
-                                                   webProxy,
-                                                   _certificateUtility) &&
-                                                   DeCompressCabFile(downloadLocation, Path.GetDirectoryName(downloadLocation));
+                return isDownloaded;
 
             }
             catch (Exception ex)

@@ -28,9 +28,13 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
         {
             try
             {
-                // An exception sets the decompression-failed exit code, but a false return from
-                // the extractor leaves the exit code unchanged.
+                // An exception or a false return from the extractor sets the decompression-failed
+                // exit code.
                 bool extractionStatus = new CabExtractor(filePath).ExtractCabFilesWithPath(decompressFilePath);
+                if (!extractionStatus)
+                {
+                    AutoUpdateConstants.ExitCodeReturned = AutoUpdateConstants.ExitCode.cabdecompressionfailed;
+                }
 
                 Logger.Info($"{filePath} Is Extraction Successful : {extractionStatus}");
                 return extractionStatus;
@@ -99,7 +103,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
             {
 
                 bool downloadStatus = false;
-                AutoResetEvent autoResetEventForCatalog = new AutoResetEvent(false);
+                using AutoResetEvent autoResetEventForCatalog = new AutoResetEvent(false);
                 // The handler is subscribed before DownLoad starts, so a completion raised
                 // synchronously is not missed.
                 DownloadManager.DownloadCompleted += (object sender, ProgressEventArgs args) =>

@@ -41,9 +41,8 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                 return null;
             }
             
-            // Passing true asks for initial ownership, and WaitOne then waits on a mutex this
-            // thread may already own.
-            using (Mutex syncMutex = new Mutex(true, Lock))
+            // No initial ownership is asked for: WaitOne takes the mutex, and it is released once.
+            using (Mutex syncMutex = new Mutex(false, Lock))
             {
                 // Up to three attempts of three seconds each. If all of them time out, an empty
                 // default configuration is returned, not null.
@@ -51,18 +50,22 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                 {
                     if (syncMutex.WaitOne(TimeSpan.FromSeconds(MutexWaitTimeSpan)))
                     {
-                        using (StreamReader readStreamReader = new StreamReader(File.OpenRead(configFileName)))
-                        {// open and read configuration file and close..
-                            XmlSerializer reader = new XmlSerializer(typeof(SupportAssistAgentConfiguration));
+                        try
+                        {
+                            using (StreamReader readStreamReader = new StreamReader(File.OpenRead(configFileName)))
+                            {// open and read configuration file and close..
+                                XmlSerializer reader = new XmlSerializer(typeof(SupportAssistAgentConfiguration));
 
-                            SupportAssistAgentConfiguration policyObject =
-                                (SupportAssistAgentConfiguration)reader.Deserialize(readStreamReader);
+                                SupportAssistAgentConfiguration policyObject =
+                                    (SupportAssistAgentConfiguration)reader.Deserialize(readStreamReader);
 
-                            // Released only on the success path. A deserialization exception
-                            // leaves the mutex held until it is disposed.
+                                return policyObject;
+                            }
+                        }
+                        finally
+                        {
+                            // Released whether the file was read or deserialization threw.
                             syncMutex.ReleaseMutex();
-
-                            return policyObject;
                         }
                     }
                 }

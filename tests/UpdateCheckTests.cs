@@ -122,10 +122,8 @@ namespace AutoUpdateUtilities.Tests
             Assert.Equal("SupportAssistAgentHigherVersionNotAvailable", Choose("6.2.0.0", propertyValue: "4.5.0.0"));
         }
 
-        [Theory]
-        [InlineData("SUPPORTASSISTAGENTCATALOG.CAB", "SupportAssistAgentCatalog.xml")]
-        [InlineData("SupportAssistDriverModel.cab", "readme.txt")]
-        public void DownloadFeatureElevationCabFiles_ExtractsIntoTheDownloadsFolder(string cabName, string extracted)
+        [Fact]
+        public void DownloadFeatureElevationCabFiles_ExtractsEachListedCabIntoTheDownloadsFolder()
         {
             _server.ServeCatalogFile(AutoUpdateConstants.SupportAssistAgentCatalogFile, "SUPPORTASSISTAGENTCATALOG.CAB");
             _server.ServeCatalogFile(AutoUpdateConstants.SupportAssistDriverModelCatalogFile, "nested.cab");
@@ -133,9 +131,14 @@ namespace AutoUpdateUtilities.Tests
             if (Directory.Exists(downloads))
                 Directory.Delete(downloads, true);
 
-            Assert.True(_autoUpdate.DownloadFeatureElevationCabFiles(new List<List<string>> { new List<string> { cabName } }, null));
+            Assert.True(_autoUpdate.DownloadFeatureElevationCabFiles(new List<List<string>>
+            {
+                new List<string> { "SUPPORTASSISTAGENTCATALOG.CAB" },
+                new List<string> { "SupportAssistDriverModel.cab" }
+            }, null));
 
-            Assert.True(File.Exists(Path.Combine(downloads, extracted)));
+            Assert.True(File.Exists(Path.Combine(downloads, "SupportAssistAgentCatalog.xml")));
+            Assert.True(File.Exists(Path.Combine(downloads, "readme.txt")));
         }
     }
 }

@@ -11,7 +11,7 @@ using System.Xml.Linq;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private static readonly Regex QueryPattern = new Regex(
             @"^\s*select\s+(?<property>\w+)\s+from\s+(?<class>\w+)(\s+where\s+(?<where>\w+)\s*(?<op>=|like)\s*'(?<value>[^']*)')?\s*$",
@@ -24,7 +24,7 @@ namespace System.Management
             _query = query;
         }
 
-        public IEnumerable<ManagementBaseObject> Get()
+        public ManagementObjectCollection Get()
         {
             Match query = QueryPattern.Match(_query);
             if (!query.Success)
@@ -32,7 +32,7 @@ namespace System.Management
 
             string file = Environment.GetEnvironmentVariable("WMI_INSTANCES_FILE");
             if (string.IsNullOrEmpty(file) || !File.Exists(file))
-                return Enumerable.Empty<ManagementBaseObject>();
+                return new ManagementObjectCollection(new List<ManagementBaseObject>());
 
             Regex valuePattern = null;
             if (query.Groups["where"].Success)
@@ -44,13 +44,18 @@ namespace System.Management
                 valuePattern = new Regex("^" + pattern + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             }
 
-            return XDocument.Load(file).Root.Elements()
+            return new ManagementObjectCollection(XDocument.Load(file).Root.Elements()
                 .Where(instance => string.Equals(instance.Name.LocalName, query.Groups["class"].Value, StringComparison.OrdinalIgnoreCase))
                 .Where(instance => valuePattern == null
                                    || valuePattern.IsMatch(Attribute(instance, query.Groups["where"].Value) ?? ""))
                 .Select(instance => new ManagementBaseObject(instance.Attributes()
                     .ToDictionary(attribute => attribute.Name.LocalName, attribute => (object)attribute.Value, StringComparer.OrdinalIgnoreCase)))
-                .ToList();
+                .ToList());
+        }
+
+        // The stand-in holds nothing native.
+        public void Dispose()
+        {
         }
 
         private static string Attribute(XElement instance, string name)
