@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Security.Cryptography;
 using Torritix.SupportAssist.Client.AutoUpdateUtilities;
 using Torritix.SupportAssist.Client.DownloadManager;
+using Torritix.SupportAssist.Client.Utilities;
 using Xunit;
 
 namespace AutoUpdateUtilities.Tests
@@ -19,8 +19,6 @@ namespace AutoUpdateUtilities.Tests
             _server = server;
         }
 
-        private static string Sha256(string path) => Convert.ToHexStringLower(SHA256.HashData(File.ReadAllBytes(path)));
-
         [Fact]
         public void DeCompressCabFile_ExtractsMsZipFilesWithTheirPaths()
         {
@@ -31,7 +29,7 @@ namespace AutoUpdateUtilities.Tests
             Assert.Equal("top level file\n", File.ReadAllText(Path.Combine(target, "readme.txt")));
             // 56 KB over two MSZIP blocks: the second refers back into the first.
             Assert.Equal("1dde04e3c0175ae282a95d8ad8ee363d1d937f8086b8a1a95af8dbf66943a8b5",
-                         Sha256(Path.Combine(target, "Rules", "Scan", "rules.txt")));
+                         HashUtility.GetHashFromFile(Path.Combine(target, "Rules", "Scan", "rules.txt")));
             Directory.Delete(target, true);
         }
 
@@ -70,26 +68,26 @@ namespace AutoUpdateUtilities.Tests
             Assert.True(_autoUpdate.DownloadHashDb(AutoUpdateConstants.FtpServerCatalogPath + "/hash.cab", null));
 
             Assert.True(File.Exists(Path.Combine(hashDb, "old.db")));
-            Assert.Equal(Sha256(DownloadServer.DataFile("nested.cab")), Sha256(Path.Combine(hashDb, "Index.cab")));
+            Assert.Equal(HashUtility.GetHashFromFile(DownloadServer.DataFile("nested.cab")), HashUtility.GetHashFromFile(Path.Combine(hashDb, "Index.cab")));
         }
 
         [Fact]
         public void Downloads_WriteTheServedBytesWhereTheirPathsSay()
         {
-            string served = Sha256(DownloadServer.DataFile("nested.cab"));
+            string served = HashUtility.GetHashFromFile(DownloadServer.DataFile("nested.cab"));
             _server.ServeCatalogFile(AutoUpdateConstants.SupportAssistAddOnCab, "nested.cab");
             _server.ServeCatalogFile("file.cab", "nested.cab");
 
             Assert.True(_autoUpdate.DownloadAddOnCabFile(null));
-            Assert.Equal(served, Sha256(Path.Combine(ProgramData, "Agent", "Downloads", "Notification", "AddOns", AutoUpdateConstants.SupportAssistAddOnCab)));
+            Assert.Equal(served, HashUtility.GetHashFromFile(Path.Combine(ProgramData, "Agent", "Downloads", "Notification", "AddOns", AutoUpdateConstants.SupportAssistAddOnCab)));
 
             Assert.True(_autoUpdate.DownloadFile(AutoUpdateConstants.FtpServerCatalogPath + "/file.cab", Path.Combine("Files", "file.cab"),
                                                  EBaseLocation.SupportAssistProgramDataDirectory, null));
-            Assert.Equal(served, Sha256(Path.Combine(ProgramData, "Files", "file.cab")));
+            Assert.Equal(served, HashUtility.GetHashFromFile(Path.Combine(ProgramData, "Files", "file.cab")));
 
             Assert.True(_autoUpdate.DownloadCatalogFile(AutoUpdateConstants.FtpServerCatalogPath + "/file.cab", EBaseLocation.TemporaryDownloadDirectory,
                                                         AutoUpdateConstants.DownloadCatalogPartialPath, null));
-            Assert.Equal(served, Sha256(AutoUpdateConstants.LocalCatlogDownloadPath));
+            Assert.Equal(served, HashUtility.GetHashFromFile(AutoUpdateConstants.LocalCatlogDownloadPath));
             AutoUpdate.DeleteTempFiles();
         }
 
