@@ -11,7 +11,6 @@ using Torritix.SupportAssist.Client.SecurityHelper;
 using Torritix.SupportAssist.Client.Utilities;
 using Torritix.SupportAssist.Client.Utilities.Contracts;
 using Torritix.SupportAssist.Client.DownloadManager;
-using Torritix.SupportAssist.Client.AutoUpdateUtilities;
 using Torritix.SupportAssist.Client.Utilities.CabLib;
 using System.Net;
 
@@ -480,26 +479,22 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
         {
             if (!string.Equals(catalogVersion.MajorVersion, installedVersion.MajorVersion))
             {
-                var majorVersion = Convert.ToInt32(catalogVersion.MajorVersion);
-                return  majorVersion > Convert.ToInt32(installedVersion.MajorVersion);
+                return Convert.ToInt32(catalogVersion.MajorVersion) > Convert.ToInt32(installedVersion.MajorVersion);
             }
             if (!string.Equals(catalogVersion.MinorVersion, installedVersion.MinorVersion))
             {
-                var minorVersion = Convert.ToInt32(catalogVersion.MinorVersion);
-                return minorVersion > Convert.ToInt32(installedVersion.MinorVersion);
+                return Convert.ToInt32(catalogVersion.MinorVersion) > Convert.ToInt32(installedVersion.MinorVersion);
             }
             if (!string.Equals(catalogVersion.BuildNumber, installedVersion.BuildNumber))
             {
-                var buildNumber = Convert.ToInt32(catalogVersion.BuildNumber);
-                return buildNumber > Convert.ToInt32(installedVersion.BuildNumber);
+                return Convert.ToInt32(catalogVersion.BuildNumber) > Convert.ToInt32(installedVersion.BuildNumber);
             }
             // Revision is compared only when the AllowRevisionUpgrade registry value is true.
             // Otherwise, equal major, minor and build mean no upgrade.
             if (_registryUtility.GetPropertyValue(ERegistryKey.AllowRevisionUpgrade.ToString())
                                                               .GetBoolValueFromString())
             {
-                var rev = Convert.ToInt32(catalogVersion.Revision);
-                return rev > Convert.ToInt32(installedVersion.Revision);
+                return Convert.ToInt32(catalogVersion.Revision) > Convert.ToInt32(installedVersion.Revision);
             }
             return false;
         }

@@ -56,10 +56,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                             {// open and read configuration file and close..
                                 XmlSerializer reader = new XmlSerializer(typeof(SupportAssistAgentConfiguration));
 
-                                SupportAssistAgentConfiguration policyObject =
-                                    (SupportAssistAgentConfiguration)reader.Deserialize(readStreamReader);
-
-                                return policyObject;
+                                return (SupportAssistAgentConfiguration)reader.Deserialize(readStreamReader);
                             }
                         }
                         finally
@@ -70,7 +67,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                     }
                 }
                 return new SupportAssistAgentConfiguration();
-            };           
+            }
         }
 
     }
