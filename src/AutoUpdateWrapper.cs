@@ -103,7 +103,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
             {
 
                 bool downloadStatus = false;
-                using AutoResetEvent autoResetEventForCatalog = new AutoResetEvent(false);
+                using AutoResetEvent downloadCompletedEvent = new AutoResetEvent(false);
                 // The handler is subscribed before DownLoad starts, so a completion raised
                 // synchronously is not missed.
                 DownloadManager.DownloadCompleted += (object sender, ProgressEventArgs args) =>
@@ -121,7 +121,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
                         downloadStatus = true;
                     }
                     // Signal the AutoResetEvent after download is complete
-                    autoResetEventForCatalog.Set();
+                    downloadCompletedEvent.Set();
 
                 };
 
@@ -129,7 +129,7 @@ namespace Torritix.SupportAssist.Client.AutoUpdateUtilities
 
                 // Wait for the AutoResetEvent to be set
                 // This will block the current thread until the AutoResetEvent is signaled
-                autoResetEventForCatalog.WaitOne();
+                downloadCompletedEvent.WaitOne();
                 // Return the download status
                 return downloadStatus;
 
